@@ -1,0 +1,31 @@
+using UnityEngine;
+
+namespace RENDAREL.ScriptableObject
+{
+    [CreateAssetMenu(fileName = "Item", menuName = "LD47/Item", order = 1)]
+    public class ItemInformation : UnityEngine.ScriptableObject
+    {
+        /// <summary>
+        /// These texts are shown in order, one per examination. After the last one, the item can no
+        /// longer be examined.
+        /// </summary>
+        public TextElement[] TextElement;
+        /// <summary>
+        /// If this is false, examining the item never adds it to the bag.
+        /// </summary>
+        public bool putInBag;
+        public bool removeFromLevel;
+        public string containerName = "The object holding the bagable object";
+        public string objectName = "the bagable object";
+
+        public Sprite bagSprite;
+        /// <summary>
+        /// combinesInto is read from the first-selected item of a combining pair, so both items of
+        /// a pair should name the same result.
+        /// </summary>
+        public ItemInformation combinesInto;
+        public ItemInformation canCombineWith;
+
+        public AudioClip ToPlayOnAccess;
+    }
+}
