@@ -156,22 +156,21 @@ public class GameTests
     public void TheDoorRefusesWithoutTheKeyThenOpensWithIt()
     {
         BlockingObject door = At<BlockingObject>(10, Scenes.BlockableLayer);
+        void TryDoor(string text, string sound, bool opens)
+        {
+            Heard();
+            Assert.Contains($"text \"{text}\"", Run("e"));
+            Assert.Contains($"[sound] {sound}", Heard());
+            Run("3", "e", "");
+            Assert.Equal(!opens, door.toBeTurnedOff[0].activeSelf);
+            Assert.Equal(opens, door.toBeTurnedON[0].activeSelf);
+        }
         Assert.Contains("?", Run("100 d"));
-        Heard();
-        Assert.Contains("text \"The door is locked.\"", Run("e"));
-        Assert.Contains("[sound] denied", Heard());
-        Run("3", "e", "");
-        Assert.True(door.toBeTurnedOff[0].activeSelf);
-        Assert.False(door.toBeTurnedON[0].activeSelf);
+        TryDoor("The door is locked.", "denied", false);
         Examine("80 a");
         Examine("20 d");
         Run("click head", "click shaft", "60 d");
-        Heard();
-        Assert.Contains("text \"The key turns.\"", Run("e"));
-        Assert.Contains("[sound] unlock", Heard());
-        Run("3", "e", "");
-        Assert.False(door.toBeTurnedOff[0].activeSelf);
-        Assert.True(door.toBeTurnedON[0].activeSelf);
+        TryDoor("The key turns.", "unlock", true);
         Assert.False(BagController.DoesBagContain(door.objectInformation.ItemNeeded));
     }
 
