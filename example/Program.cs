@@ -67,16 +67,10 @@ public static class Program
             Scenes.RestartButton.LoadScene("Game");
             return;
         }
-        foreach (Transform child in BagController.Instance.bagItemHolder)
-        {
-            BagItem item = child.GetComponent<BagItem>();
-            if (item.itemInformation.objectName == name)
-            {
-                item.OnPointerClick(new PointerEventData());
-                return;
-            }
-        }
+        BagItems().FirstOrDefault(item => item.itemInformation.objectName == name)?.OnPointerClick(new PointerEventData());
     }
+
+    private static IEnumerable<BagItem> BagItems() => BagController.Instance.bagItemHolder.Cast<Transform>().Select(child => child.GetComponent<BagItem>());
 
     public static string Screen()
     {
@@ -92,13 +86,7 @@ public static class Program
             {
                 parts.Add($"text \"{Textbox.Instance.textElement.text}\"");
             }
-            var bag = new List<string>();
-            foreach (Transform child in BagController.Instance.bagItemHolder)
-            {
-                BagItem item = child.GetComponent<BagItem>();
-                bag.Add(item.itemInformation.objectName + (item.selectedIndicator.enabled ? "*" : ""));
-            }
-            parts.Add($"bag [{string.Join(", ", bag)}]");
+            parts.Add($"bag [{string.Join(", ", BagItems().Select(item => item.itemInformation.objectName + (item.selectedIndicator.enabled ? "*" : "")))}]");
             parts.Add($"camera {Camera.main.transform.position.x:0.00} {Camera.main.backgroundColor}");
             parts.Add($"rail {Scenes.Rail.transform.position.x:0.00}");
         }
