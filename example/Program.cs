@@ -91,7 +91,7 @@ public static class Program
             parts.Add($"rail {Scenes.Rail.transform.position.x:0.00}");
         }
         AudioSource music = MusicController.Instance.audioSource;
-        parts.Add($"music {(music.enabled && music.isPlaying ? "on" : "off")} {music.volume:0.00}");
+        parts.Add($"music {(music.isPlaying ? "on" : "off")} {music.volume:0.00}");
         return string.Join(" | ", parts);
     }
 }
