@@ -47,7 +47,7 @@ public static class Scenes
         }
 
         PlayerController controller = player.AddComponent<PlayerController>();
-        controller.speed = 250;
+        controller.speed = 5;
         controller.searchableLayerMask = 1 << SearchableLayer;
         controller.blockableLayerMask = 1 << BlockableLayer;
         controller.body = player.AddComponent<Rigidbody2D>();
@@ -69,7 +69,6 @@ public static class Scenes
         ItemInformation head = Info("head", true, Text("The head of a key."));
         ItemInformation shaft = Info("shaft", true, Text("The shaft of a key."), Text("Nothing else in the drawer."));
         head.combinesInto = key;
-        shaft.combinesInto = key;
         head.canCombineWith = shaft;
         AddItem(2, head);
         AddItem(4, shaft);

@@ -54,6 +54,7 @@ public class GameTests
         Transform player = Scenes.Player.transform;
         Run("20 rightarrow");
         Assert.Equal(2f, player.position.x, 3);
+        Assert.Equal(Scenes.Player.speed, Scenes.Player.body.velocity.x);
         Assert.Equal("PlayerWalk", Scenes.Player.animator.state);
         Run("e d", "5 d");
         Assert.Equal(2.1f, player.position.x, 3);
@@ -165,6 +166,8 @@ public class GameTests
             Assert.Equal(!opens, door.toBeTurnedOff[0].activeSelf);
             Assert.Equal(opens, door.toBeTurnedON[0].activeSelf);
         }
+        // Keeps the game scene open after the door, so that the bag can be seen.
+        door.toBeTurnedON[0].GetComponent<GameWinScript>().enabled = false;
         Assert.Contains("?", Run("100 d"));
         TryDoor("The door is locked.", "denied", false);
         Examine("80 a");
@@ -172,6 +175,7 @@ public class GameTests
         Run("click head", "click shaft", "60 d");
         TryDoor("The key turns.", "unlock", true);
         Assert.False(BagController.DoesBagContain(door.objectInformation.ItemNeeded));
+        Assert.Contains("bag []", Program.Screen());
     }
 
     [Fact]

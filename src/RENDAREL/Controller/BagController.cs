@@ -79,11 +79,12 @@ namespace RENDAREL.Controller
                 // canCombineWith set.
                 if (clickedBagItems[0].itemInformation.canCombineWith == clickedBagItems[1].itemInformation || clickedBagItems[1].itemInformation.canCombineWith == clickedBagItems[0].itemInformation)
                 {
+                    ItemInformation combinesInto = clickedBagItems[0].itemInformation.combinesInto != null ? clickedBagItems[0].itemInformation.combinesInto : clickedBagItems[1].itemInformation.combinesInto;
                     BagItem newBagItem = Instantiate(bagItemPrefab, bagItemHolder);
-                    newBagItem.Init(clickedBagItems[0].itemInformation.combinesInto);
+                    newBagItem.Init(combinesInto);
                     // The result is added before the sources are removed. If the result item is
                     // already in the bag, Add throws.
-                    bag.Add(clickedBagItems[0].itemInformation.combinesInto, false);
+                    bag.Add(combinesInto, false);
                     bag.Remove(clickedBagItems[0].itemInformation);
                     bag.Remove(clickedBagItems[1].itemInformation);
                     Destroy(clickedBagItems[0].gameObject);
@@ -107,6 +108,13 @@ namespace RENDAREL.Controller
             if (Instance.bag.ContainsKey(itemInformation))
             {
                 Instance.bag.Remove(itemInformation);
+                foreach (Transform child in Instance.bagItemHolder)
+                {
+                    if (child.GetComponent<BagItem>().itemInformation == itemInformation)
+                    {
+                        Destroy(child.gameObject);
+                    }
+                }
             }
         }
     }

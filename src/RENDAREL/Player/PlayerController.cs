@@ -43,10 +43,8 @@ namespace RENDAREL.Player
                 }
                 else
                 {
-                    // Normalising keeps diagonal speed equal to straight speed. Since deltaTime is
-                    // multiplied into the velocity, speed has to be tuned with that factor in
-                    // mind.
-                    body.velocity = speed * Time.deltaTime * playerMovment.normalized;
+                    // Normalising keeps diagonal speed equal to straight speed.
+                    body.velocity = speed * playerMovment.normalized;
                 }
 
                 if(playerMovment.sqrMagnitude < 0.0005f)

@@ -20,8 +20,7 @@ namespace RENDAREL.ScriptableObject
 
         public Sprite bagSprite;
         /// <summary>
-        /// combinesInto is read from the first-selected item of a combining pair, so both items of
-        /// a pair should name the same result.
+        /// combinesInto may be set on either item of a combining pair.
         /// </summary>
         public ItemInformation combinesInto;
         public ItemInformation canCombineWith;
